@@ -22,7 +22,7 @@ public static class Scenes
                 new GameObject("GameManager").AddComponent<GameManager>();
                 break;
             case "Garbebex_DevScene_Safe":
-                Player();
+                Boss(Player());
                 break;
         }
     }
@@ -131,6 +131,57 @@ public static class Scenes
         handler?.Invoke();
     }
 
+    /// <summary>
+    /// Four walls inside +-37, the boss ahead of the player with its spikes, joined to the player.
+    /// </summary>
+    static void Boss(PlayerController player)
+    {
+        foreach ((float x, float z) in new[] { (0f, 30f), (0f, -30f), (30f, 0f), (-30f, 0f) })
+        {
+            GameObject wall = Block("Wall", x, 2, z, x == 0 ? 62 : 2, 6, z == 0 ? 62 : 2);
+            wall.tag = "Wall";
+            wall.layer = LayerMask.NameToLayer("Wall");
+        }
+        GameObject boss = Block("Boss", 0, 1.5f, 12, 3, 3, 3);
+        boss.tag = "Boss";
+        boss.AddComponent<Rigidbody>();
+        Sounds(boss.AddComponent<BossAudio>());
+        BossScript script = boss.AddComponent<BossScript>();
+        script._animator = boss.AddComponent<Animator>();
+        script.bossModel = Make("BossModel", 0, 0, 0, boss);
+        script.spinMoveDirector = Make("SpinMoveDirector", 0, 0, 0, boss);
+        script.feedbackLight = Make("BossFeedbackLight", 0, 1, 0, boss);
+        script.bossHealthBar = Add<Image>("BossHealthBar");
+        Set(script, "_highlights", new[] { Make("Highlight", -1, 1, 0, boss), Make("Highlight", 1, 1, 0, boss) });
+        Set(script, "_wallMask", (LayerMask)LayerMask.GetMask("Wall"));
+        // Moves with the boss, so that a spinning boss can touch the player.
+        GameObject reach = Block("BossReach", 0, 0, 0, 1.2f, 1.2f, 1.2f, boss);
+        reach.tag = "Boss";
+        reach.GetComponent<MeshCollider>().isTrigger = true;
+
+        script.spikePositioning = Add<SpikePositioning>("Spikes", 0, 1.5f, 12);
+        script.spikePositioning.boss = boss;
+        script.spikePositioning.bossModel = script.bossModel;
+        var spikes = new GameObject[4];
+        for (int i = 0; i < spikes.Length; i++)
+        {
+            // Turned so that backward points at a wall.
+            Quaternion turn = Quaternion.Euler(0, 45 + 90 * i, 0);
+            Vector3 place = turn * new Vector3(0, 0, -2);
+            spikes[i] = Block("Spike", place.x, -1.2f, place.z, 0.3f, 0.3f, 1, script.spikePositioning.gameObject);
+            spikes[i].transform.localRotation = turn;
+            spikes[i].tag = "Spike";
+            spikes[i].GetComponent<MeshCollider>().isTrigger = true;
+            SpikeScript spike = spikes[i].AddComponent<SpikeScript>();
+            Set(spike, "_speed", 20f);
+            spike.BossScript = script;
+            spike.BossAudio = boss.GetComponent<BossAudio>();
+        }
+        Set(script, "_spikes", spikes);
+        script.playerController = player;
+        player.bossScript = script;
+    }
+
     public static string Status()
     {
         string status = FormattableString.Invariant($"t={Engine.time:F2} scene={Engine.sceneName}");
@@ -139,6 +190,11 @@ public static class Scenes
         {
             Vector3 camera = Object.FindObjectOfType<CameraScript>()._camera.transform.position;
             status += FormattableString.Invariant($" player={player.transform.position} healthBar={player.healthBar.fillAmount:F2} \"{player.damageText.text}\" \"{player.dodgeText.text}\" camera={camera}");
+        }
+        BossScript boss = Object.FindObjectOfType<BossScript>();
+        if (boss != null)
+        {
+            status += FormattableString.Invariant($" boss={boss.transform.position} bossHealthBar={boss.bossHealthBar.fillAmount:F2} bossDamage={boss.bossDamage} spike={boss.spikePositioning.transform.GetChild(0).position}");
         }
         return status;
     }

@@ -20,14 +20,16 @@ public static class Game
     }
 
     // Runs the game and gives back the sound lines it printed.
-    public static string Run(float seconds)
+    public static string Run(float seconds) => Output(() => Engine.Run(seconds));
+
+    public static string Output(Action action)
     {
         TextWriter console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            Engine.Run(seconds);
+            action();
         }
         finally
         {

@@ -23,6 +23,12 @@ public static class Scenes
                 break;
             case "Garbebex_DevScene_Safe":
                 Boss(Player());
+                Wheel();
+                FixRotation levelStart = Add<FixRotation>("LevelStart", 0, 0, -3);
+                levelStart.transform.rotation = Quaternion.Euler(0, 45, 0);
+                break;
+            case "Tutorial":
+                Enemy(Player());
                 break;
         }
     }
@@ -182,6 +188,46 @@ public static class Scenes
         player.bossScript = script;
     }
 
+    /// <summary>
+    /// The wheel of events above the arena, its inactive segment template and the meteor prefab.
+    /// </summary>
+    static void Wheel()
+    {
+        WheelScript wheel = Add<WheelScript>("Wheel", 0, 8, 0);
+        wheel.triangleCount = 8;
+        wheel.triangleParent = Make("Segments", 0, 0, 0, wheel.gameObject);
+        wheel.triangle = Make("Segment", 0, 0, 0, wheel.gameObject);
+        wheel.triangle.SetActive(false);
+        wheel.triangle.AddComponent<MeshRenderer>().material = new Material { name = "SegmentMaterial" };
+        Make("Tip", 0, 0, 10, wheel.triangle);
+        wheel.triangle.AddComponent<TriangleScript>().thisTriangleEventText = Add<TextMeshProUGUI>("Label", 0, 0, 5, wheel.triangle);
+        wheel.chooseTriangle = Make("Pointer", 0, 0, -10, wheel.gameObject);
+        wheel.choseMaterial = new Material { name = "ChosenMaterial" };
+        wheel.MeteorPrefab = Engine.Prefab(new GameObject("Meteor"));
+        wheel.MeteorPrefab.transform.localScale = new Vector3(2, 2, 2);
+        wheel.MeteorPrefab.AddComponent<Rigidbody>();
+        wheel.MeteorPrefab.AddComponent<MeteorScript>().MeteorCircleGameObject = Engine.Prefab(new GameObject("MeteorCircle"));
+    }
+
+    /// <summary>
+    /// The tutorial enemy ahead of the player, its head a trigger that is off until it attacks.
+    /// </summary>
+    static void Enemy(PlayerController player)
+    {
+        GameObject body = Block("Enemy", 0, 0, 12, 1, 1, 1);
+        body.AddComponent<Rigidbody>();
+        EnemyScript enemy = body.AddComponent<EnemyScript>();
+        enemy.playerPos = player.transform;
+        enemy.animator = body.AddComponent<Animator>();
+        GameObject head = Block("Head", 0, 0, 2.2f, 2, 2, 2, body);
+        head.tag = "Enemy";
+        enemy.headCollider = head.GetComponent<MeshCollider>();
+        enemy.headCollider.isTrigger = true;
+        enemy.headCollider.enabled = false;
+        enemy.healthText = Add<TextMeshProUGUI>("EnemyHealthText");
+        enemy.tutorialText = Add<TextMeshProUGUI>("TutorialText");
+    }
+
     public static string Status()
     {
         string status = FormattableString.Invariant($"t={Engine.time:F2} scene={Engine.sceneName}");
@@ -195,6 +241,16 @@ public static class Scenes
         if (boss != null)
         {
             status += FormattableString.Invariant($" boss={boss.transform.position} bossHealthBar={boss.bossHealthBar.fillAmount:F2} bossDamage={boss.bossDamage} spike={boss.spikePositioning.transform.GetChild(0).position}");
+        }
+        WheelScript wheel = Object.FindObjectOfType<WheelScript>();
+        if (wheel?.closest != null)
+        {
+            status += " wheel=" + wheel.closest.GetComponent<TriangleScript>().thisTriangleEventText.text;
+        }
+        EnemyScript enemy = Object.FindObjectOfType<EnemyScript>();
+        if (enemy != null)
+        {
+            status += $" \"{enemy.healthText.text}\" tutorial=\"{enemy.tutorialText.text}\"";
         }
         return status;
     }

@@ -17,7 +17,7 @@ namespace UnityEngine
         public static int frame;
         public static float time => frame * Time.deltaTime;
 
-        internal static List<GameObject> objects = new List<GameObject>();
+        public static List<GameObject> objects = new List<GameObject>();
         internal static List<GameObject> doomed = new List<GameObject>();
         internal static string sceneToLoad;
         static bool endOfFrame;

@@ -87,8 +87,9 @@ namespace UnityEngine
                     float first = (min[axis] - origin[axis]) / along[axis], second = (max[axis] - origin[axis]) / along[axis];
                     if (along[axis] == 0)
                     {
+                        // Parallel to this axis: the ray misses unless it runs between the faces.
                         first = origin[axis] < min[axis] || origin[axis] > max[axis] ? float.PositiveInfinity : float.NegativeInfinity;
-                        second = -first;
+                        second = float.PositiveInfinity;
                     }
                     near = MathF.Max(near, MathF.Min(first, second));
                     far = MathF.Min(far, MathF.Max(first, second));

@@ -11,14 +11,6 @@ public class BossTests
 
     float BossHealth => Game.Field<float>(boss, "bossHealth");
 
-    // Keeps the boss from choosing attacks by itself.
-    void Calm()
-    {
-        Game.Set(boss, "minCooldown", 1000f);
-        Game.Set(boss, "maxCooldown", 1000f);
-        Game.Run(0.1f);
-    }
-
     [Fact]
     public void SwordHitCostsTheBossThePlayersDamageOncePerHalfSecond()
     {
@@ -72,6 +64,7 @@ public class BossTests
     [Fact]
     public void AttackCycleThrowsAndRecallsSpikesSpinsSixBouncesAndUsesTheTongue()
     {
+        PlayerTests.Cooldown(5);
         string[] sounds = Game.Run(120).Split('\n').Where(s => s.EndsWith("on Boss")).ToArray();
         Assert.Contains("sound: bossSpikeThrow on Boss", sounds);
         Assert.Contains("sound: bossSpikeRecall on Boss", sounds);
@@ -85,7 +78,7 @@ public class BossTests
     [Fact]
     public void SpikesRideOnTheBossUntilThrownToTheWallsThenComeBack()
     {
-        Calm();
+        Game.Run(0.1f);
         Transform spike = boss.spikePositioning.transform.GetChild(0);
         Vector3 start = spike.position;
         boss.transform.position += new Vector3(1, 0, 0);
@@ -105,7 +98,7 @@ public class BossTests
     [Fact]
     public void SpinningBossAndThrownSpikesHitOncePerSecondAndBodyContactEachSecond()
     {
-        Calm();
+        Game.Run(0.1f);
         boss.spinning = true;
         boss.transform.position = new Vector3(0, 1.5f, 2.2f);
         Game.Run(0.1f);

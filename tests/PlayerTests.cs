@@ -7,10 +7,20 @@ using Object = UnityEngine.Object;
 
 public class PlayerTests
 {
+    // The arena with the wheel off and a boss that attacks only when told to.
     public static PlayerController Arena()
     {
         Game.Open("Garbebex_DevScene_Safe");
+        Object.FindObjectOfType<WheelScript>().gameObject.SetActive(false);
+        Cooldown(1000);
         return Object.FindObjectOfType<PlayerController>();
+    }
+
+    public static void Cooldown(float seconds)
+    {
+        BossScript boss = Object.FindObjectOfType<BossScript>();
+        Game.Set(boss, "minCooldown", seconds);
+        Game.Set(boss, "maxCooldown", seconds * 2);
     }
 
     // Gives the RandomStat items Heal, Buff, Damage, Debuff and Kill these weights.

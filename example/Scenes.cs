@@ -53,7 +53,7 @@ public static class Scenes
     }
 
     // Sets an inspector field, private [SerializeField] ones too.
-    static void Set(object target, string field, object value) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    public static void Set(object target, string field, object value) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
     // Gives each Wwise event of an audio script an event named after its field.
     static void Sounds(MonoBehaviour audio)

@@ -19,8 +19,8 @@ public class PlayerTests
     public static void Cooldown(float seconds)
     {
         BossScript boss = Object.FindObjectOfType<BossScript>();
-        Game.Set(boss, "minCooldown", seconds);
-        Game.Set(boss, "maxCooldown", seconds * 2);
+        Scenes.Set(boss, "minCooldown", seconds);
+        Scenes.Set(boss, "maxCooldown", seconds * 2);
     }
 
     // Gives the RandomStat items Heal, Buff, Damage, Debuff and Kill these weights.
@@ -104,7 +104,7 @@ public class PlayerTests
     public void NoDodgeWithoutChargesAndAChargeComesBackEveryTwoSecondsUpToThree()
     {
         PlayerController player = Arena();
-        Game.Set(player, "dodgeCounter", 0);
+        Scenes.Set(player, "dodgeCounter", 0);
         Input.Press(KeyCode.Space);
         Assert.DoesNotContain("Jump", Game.Run(0.1f));
         Game.Run(2.1f);

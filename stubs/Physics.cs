@@ -126,14 +126,19 @@ namespace UnityEngine
                 body.transform.position += body.velocity * Time.fixedDeltaTime;
             }
             List<Collider> colliders = Colliders(-1).ToList();
+            var mins = new Vector3[colliders.Count];
+            var maxes = new Vector3[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Box(colliders[i], out mins[i], out maxes[i]);
+            }
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Box(a, out Vector3 minA, out Vector3 maxA);
-                    Box(b, out Vector3 minB, out Vector3 maxB);
+                    Vector3 minA = mins[i], maxA = maxes[i], minB = mins[j], maxB = maxes[j];
                     if (Enumerable.Range(0, 3).Any(axis => minA[axis] >= maxB[axis] || minB[axis] >= maxA[axis]))
                     {
                         continue;

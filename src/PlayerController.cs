@@ -142,6 +142,7 @@ public class PlayerController : MonoBehaviour
     }
     IEnumerator Dodge()
     {
+        dodgeCounter--;
         animator.Play("jump aside");
         animator.SetBool("jumping", true);
         playerAudio.PlayJump();
@@ -153,9 +154,6 @@ public class PlayerController : MonoBehaviour
         moveSpeed /= 2;
         iFrames = false;
         animator.SetBool("jumping", false);
-        // The charge is spent when the dodge ends, so pressing Space twice within 0.5 s with one
-        // charge left can start two dodges.
-        dodgeCounter--;
     }
     /// <summary>
     /// Refills one dodge every 2 s while below the cap of 3; e.g. from 0 charges it takes 6 s to

@@ -85,11 +85,12 @@ public class PlayerTests
     }
 
     [Fact]
-    public void DodgeDoublesSpeedAndBlocksDamageForHalfASecondThenSpendsACharge()
+    public void DodgeSpendsAChargeAndDoublesSpeedAndBlocksDamageForHalfASecond()
     {
         PlayerController player = Arena();
         Input.Press(KeyCode.Space);
         Assert.Contains("sound: _akPlayJump on Player", Game.Run(0.1f));
+        Assert.Equal("Dodges - 2", player.dodgeText.text);
         Assert.Equal(10f, Game.Field<float>(player, "moveSpeed"));
         Assert.True(Game.Field<bool>(player, "iFrames"));
         Game.Run(0.5f);
@@ -104,7 +105,9 @@ public class PlayerTests
     public void NoDodgeWithoutChargesAndAChargeComesBackEveryTwoSecondsUpToThree()
     {
         PlayerController player = Arena();
-        Scenes.Set(player, "dodgeCounter", 0);
+        Scenes.Set(player, "dodgeCounter", 1);
+        Input.Press(KeyCode.Space);
+        Game.Run(0.1f);
         Input.Press(KeyCode.Space);
         Assert.DoesNotContain("Jump", Game.Run(0.1f));
         Game.Run(2.1f);

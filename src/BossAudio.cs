@@ -2,8 +2,7 @@ using UnityEngine;
 using AK.Wwise;
 
 /// <summary>
-/// Every Play method except PlayBossSpinStop posts its event; PlayBossSpinStop calls Stop on its
-/// own event rather than posting it, so the spin event is not touched there.
+/// Every Play method posts its event; PlayBossSpinStop also stops the looping spin event first.
 /// </summary>
 public class BossAudio : MonoBehaviour
 {
@@ -57,7 +56,8 @@ public class BossAudio : MonoBehaviour
     }
      public void PlayBossSpinStop()
     {
-        bossSpinStop?.Stop(gameObject);
+        bossSpin?.Stop(gameObject);
+        bossSpinStop?.Post(gameObject);
     }
       public void PlayBossStun()
     {

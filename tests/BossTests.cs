@@ -71,8 +71,9 @@ public class BossTests
         Assert.Contains("sound: bossTongueHit on Boss", sounds);
         Assert.True(boss._animator.parameters["Tongue"]);
         int spin = System.Array.IndexOf(sounds, "sound: bossSpin on Boss");
-        int stop = System.Array.IndexOf(sounds, "sound: stop bossSpinStop on Boss");
+        int stop = System.Array.IndexOf(sounds, "sound: stop bossSpin on Boss");
         Assert.Equal(Enumerable.Repeat("sound: wallHitSound on Boss", 6), sounds[(spin + 1)..stop]);
+        Assert.Equal("sound: bossSpinStop on Boss", sounds[stop + 1]);
     }
 
     [Fact]
@@ -148,13 +149,13 @@ public class BossTests
     }
 
     [Fact]
-    public void EachPlayMethodPostsItsEventAndSpinStopStopsIt()
+    public void EachPlayMethodPostsItsEventAndSpinStopStopsTheSpinFirst()
     {
         foreach (MonoBehaviour audio in new MonoBehaviour[] { Object.FindObjectOfType<PlayerAudio>(), boss.GetComponent<BossAudio>() })
         {
             var events = audio.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AK.Wwise.Event)).Select(f => f.Name);
             var played = audio.GetType().GetMethods().Where(m => m.Name.StartsWith("Play")).Select(m => Game.Output(() => m.Invoke(audio, null)).Trim()).ToList();
-            Assert.Equal(events.Select(e => (e == "bossSpinStop" ? "sound: stop " : "sound: ") + e + " on " + audio.name).OrderBy(s => s), played.OrderBy(s => s));
+            Assert.Equal(events.Select(e => (e == "bossSpinStop" ? "sound: stop bossSpin on Boss\nsound: " : "sound: ") + e + " on " + audio.name).OrderBy(s => s), played.OrderBy(s => s));
         }
     }
 }

@@ -141,7 +141,7 @@ public class WheelScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the triangle whose first child is nearest the selector's local position; needs at
+    /// Returns the triangle whose first child is nearest the selector's position; needs at
     /// least one triangle or returns null and throws.
     /// </summary>
     GameObject GetClosestEnemy(GameObject[] enemies)
@@ -150,7 +150,7 @@ public class WheelScript : MonoBehaviour
         float minDist = Mathf.Infinity;
         foreach (GameObject target in enemies)
         {
-            float dist = Vector3.Distance(target.transform.GetChild(0).transform.position, chooseTriangle.transform.localPosition);
+            float dist = Vector3.Distance(target.transform.GetChild(0).transform.position, chooseTriangle.transform.position);
             if (dist < minDist)
             {
                 closest = target;

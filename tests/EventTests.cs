@@ -24,6 +24,7 @@ public class EventTests
     public void WheelStopsOnTheSegmentAtThePointerFiresItsEventOnceAndSpinsAgain(string spinEvent, float health, float damage, int meteors)
     {
         WheelScript wheel = Wheel(out PlayerController player);
+        wheel.transform.position = new Vector3(20, 8, 0);
         player.health = 50;
         Game.Run(0.1f);
         Assert.Equal(8, Segments(wheel).Count);
@@ -37,7 +38,7 @@ public class EventTests
         Assert.Equal(health, player.health);
         Assert.Equal(damage, player.damage);
         Assert.InRange(Engine.objects.Count(o => o.name == "Meteor" && o.transform.position.y > 50), meteors, meteors == 0 ? 0 : 5);
-        GameObject nearest = Segments(wheel).OrderBy(s => Vector3.Distance(s.transform.GetChild(0).position, new Vector3(0, 8, -10))).First();
+        GameObject nearest = Segments(wheel).OrderBy(s => Vector3.Distance(s.transform.GetChild(0).position, wheel.chooseTriangle.transform.position)).First();
         Assert.Same(nearest, wheel.closest);
         Assert.All(Segments(wheel), s => Assert.Same(s == nearest ? wheel.choseMaterial : wheel.matBefore, s.GetComponent<MeshRenderer>().material));
         Game.Run(8.5f);

@@ -12,20 +12,20 @@ public class MeteorScript : MonoBehaviour
     Vector3 direction;
     public GameObject MeteorCircleGameObject;
 
-    GameObject thisMeteorCicle;
+    GameObject thisMeteorCircle;
     // Start is called before the first frame update
     void Start()
     {
         // The circle is placed before the random offset of up to 20 units on x and z, then moved
         // to the raycast hit below.
-        thisMeteorCicle = Instantiate(MeteorCircleGameObject, transform.position, Quaternion.identity);
+        thisMeteorCircle = Instantiate(MeteorCircleGameObject, transform.position, Quaternion.identity);
         transform.position = new Vector3(transform.position.x + Random.Range(-20, 20), transform.position.y, transform.position.z + Random.Range(-20, 20));
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (thisMeteorCicle == null)
+        if (thisMeteorCircle == null)
         {
             Instantiate(MeteorCircleGameObject, transform.position, Quaternion.identity);
         }
@@ -40,13 +40,13 @@ public class MeteorScript : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(transform.position, Vector3.down, out hit))
         {
-            thisMeteorCicle.transform.position = hit.point;
+            thisMeteorCircle.transform.position = hit.point;
             print(hit.transform.gameObject + "Fin");
         }
 
         // Lands once within 1 unit of its marker and after the delay; the sphere radius is the
         // meteor's x scale.
-        if (Vector3.Distance(thisMeteorCicle.transform.position, transform.position) <= 1 && timeBeforeShot <= 0)
+        if (Vector3.Distance(thisMeteorCircle.transform.position, transform.position) <= 1 && timeBeforeShot <= 0)
         {
             Collider[] PlayerCheck = Physics.OverlapSphere(transform.position, transform.localScale.x, LayerMask.GetMask("Player"));
             if (PlayerCheck.Length != 0)
@@ -54,17 +54,17 @@ public class MeteorScript : MonoBehaviour
                 //Deal Damage
                 PlayerCheck[0].gameObject.GetComponent<PlayerController>().GetHealth(-20);
 
-                Destroy(thisMeteorCicle);
+                Destroy(thisMeteorCircle);
                 Destroy(gameObject);
             }
             else
             {
-                Destroy(thisMeteorCicle);
+                Destroy(thisMeteorCircle);
                 Destroy(gameObject);
             }
 
             //Destroy Object
-            Destroy(thisMeteorCicle);
+            Destroy(thisMeteorCircle);
             Destroy(gameObject);
         }
 

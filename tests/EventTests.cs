@@ -52,7 +52,7 @@ public class EventTests
         Engine.objects.Single(o => o.name == "Wheel").GetComponent<WheelScript>().Meteor();
         Game.Run(0.04f);
         MeteorScript meteor = Object.FindObjectOfType<MeteorScript>();
-        GameObject circle = Game.Field<GameObject>(meteor, "thisMeteorCicle");
+        GameObject circle = Game.Field<GameObject>(meteor, "thisMeteorCircle");
         meteor.transform.position = new Vector3(-15, 58, -15);
         player.transform.position = new Vector3(-15, 0, -15);
         Game.Run(0.04f);

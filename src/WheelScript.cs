@@ -135,8 +135,7 @@ public class WheelScript : MonoBehaviour
                 tris.transform.gameObject.GetComponent<MeshRenderer>().material = matBefore;
             }
         }
-        var arr = allTriangles.ToArray();
-        closest = GetClosestEnemy(arr);
+        closest = GetClosestTriangle(allTriangles.ToArray());
         closest.GetComponent<MeshRenderer>().material = choseMaterial;
     }
 
@@ -144,11 +143,11 @@ public class WheelScript : MonoBehaviour
     /// Returns the triangle whose first child is nearest the selector's position; needs at
     /// least one triangle or returns null and throws.
     /// </summary>
-    GameObject GetClosestEnemy(GameObject[] enemies)
+    GameObject GetClosestTriangle(GameObject[] triangles)
     {
         GameObject closest = null;
         float minDist = Mathf.Infinity;
-        foreach (GameObject target in enemies)
+        foreach (GameObject target in triangles)
         {
             float dist = Vector3.Distance(target.transform.GetChild(0).transform.position, chooseTriangle.transform.position);
             if (dist < minDist)
